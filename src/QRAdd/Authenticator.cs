@@ -4,7 +4,7 @@ using MySql.Data.MySqlClient;
 
 namespace QRAdd
 {
-    class Authenticator
+    partial class Authenticator
     {
         /// <summary>
         /// Returns true only when a row matches the trimmed number; any exception, including a
@@ -44,7 +44,7 @@ namespace QRAdd
             }
             catch (Exception e)
             {
-                System.Windows.MessageBox.Show("Can not open connection ! \n " + e.Message);
+                System.Windows.Forms.MessageBox.Show("Can not open connection ! \n " + e.Message);
                 return false;
             }
         }

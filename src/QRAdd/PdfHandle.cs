@@ -6,7 +6,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.IO;
-using System.Windows;
+using System.Windows.Forms;
 using System.Text;
 using System.Xml.Linq;
 
@@ -1235,8 +1235,8 @@ namespace QRAdd
             /* use a particular customer by ListID */
             custQueryRqs.ORCustomerListQuery.ListIDList.Add(customerID);
 
-            // An empty element name is added to the return filter.
-            custQueryRqs.IncludeRetElementList.Add("");
+            /* making sure we have the element we want to retrieve in the response */
+            custQueryRqs.IncludeRetElementList.Add("AccountNumber");
 
             IMsgSetResponse responseMsgSet = processRequestFromQB(requestMsgSet);
             disconnectFromQB();

@@ -7,7 +7,6 @@ using System.Xml;
 using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography;
-using AutoUpdaterDotNET;
 using System.IO;
 using System.Windows.Forms;
 using System.Data.Odbc;
