@@ -12,7 +12,7 @@ namespace QRAdd
     /// </summary>
     partial class MainForm : Form
     {
-        private static readonly string settingsFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/QR Add";
+        private static string settingsFolder => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/QR Add";
 
         public MainForm()
         {
