@@ -6,7 +6,7 @@ namespace QBFC16Lib
 {
     public enum ENConnectionType { ctLocalQBD }
     public enum ENOpenMode { omDontCare }
-    public enum ENRqOnError { roeStop, roeContinue, roeRollback }
+    public enum ENRqOnError { roeContinue }
 
     public interface IQBBase { }
     public interface IQBValue<T> : IQBBase { T GetValue(); string GetAsString(); bool IsSet(); }

@@ -10,7 +10,7 @@ namespace UblSharp.UnqualifiedDataTypes
         [XmlAttribute] public string languageID { get; set; }
         [XmlText] public string Value { get; set; }
 
-        public static implicit operator TextType(string value) => value == null ? null : new TextType { Value = value };
+        public static implicit operator TextType(string value) => new TextType { Value = value };
     }
 
     public class CodeType
@@ -18,7 +18,7 @@ namespace UblSharp.UnqualifiedDataTypes
         [XmlAttribute] public string name { get; set; }
         [XmlText] public string Value { get; set; }
 
-        public static implicit operator CodeType(string value) => value == null ? null : new CodeType { Value = value };
+        public static implicit operator CodeType(string value) => new CodeType { Value = value };
     }
 
     public class IdentifierType
@@ -26,7 +26,7 @@ namespace UblSharp.UnqualifiedDataTypes
         [XmlAttribute] public string schemeID { get; set; }
         [XmlText] public string Value { get; set; }
 
-        public static implicit operator IdentifierType(string value) => value == null ? null : new IdentifierType { Value = value };
+        public static implicit operator IdentifierType(string value) => new IdentifierType { Value = value };
     }
 
     public class AmountType
@@ -59,13 +59,13 @@ namespace UblSharp.UnqualifiedDataTypes
         [XmlText] public string Value { get; set; }
 
         public static implicit operator DateType(DateTime value) => new DateType { Value = value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) };
-        public static implicit operator DateType(string value) => value == null ? null : new DateType { Value = value };
+        public static implicit operator DateType(string value) => new DateType { Value = value };
     }
 
     public class TimeType
     {
         [XmlText] public string Value { get; set; }
 
-        public static implicit operator TimeType(string value) => value == null ? null : new TimeType { Value = value };
+        public static implicit operator TimeType(string value) => new TimeType { Value = value };
     }
 }
