@@ -54,20 +54,20 @@ namespace QRAdd
                 outputFile.Close();
             }
             var docurment = XDocument.Parse(response.ToXMLString());
-            // Every Desc element in the whole response is collected in document order, not just
-            // those on invoice lines. The line loop below consumes them positionally through n.
-            var itemdesc = docurment.Root.Descendants("Desc");
+            // The Desc of each plain invoice line is collected in document order; group lines and
+            // the lines inside them are left out, as in the line loop below, which consumes them
+            // positionally through n.
+            var itemdesc = docurment.Root.Descendants("InvoiceRet").Elements("InvoiceLineRet").Elements("Desc");
             var item = "";
             foreach (XElement el in itemdesc)
             {
                 var result = decodeArabic(el.Value);
-                // '%' is used as the joiner, so a description that itself contains '%' splits into
-                // extra entries. That shifts every later line's description by one slot.
-                item = item + result + "%";
+                // NUL, which XML text cannot hold, is used as the joiner, so no description splits.
+                item = item + result + "\0";
             }
-            // The trailing '%' leaves an empty last entry. For two descriptions "A" and "B" this
+            // The trailing joiner leaves an empty last entry. For two descriptions "A" and "B" this
             // gives ["A", "B", ""].
-            var Next_LineItems = item.Split('%');
+            var Next_LineItems = item.Split('\0');
             // If several CustomerRef/FullName elements exist, the last one in document order wins.
             foreach (XElement el in docurment.Root.Descendants("CustomerRef").Descendants("FullName"))
             {
@@ -104,9 +104,6 @@ namespace QRAdd
                     outputFile.Close();
                 }
                 var doc1 = new Document(iTextSharp.text.PageSize.A4, 25, 25, 30, 30);
-                // The file stream is opened before any layout work. Any exception after this point
-                // leaves the handle open and may leave a zero-length or partial PDF behind.
-                var fs = new FileStream(pdfPath, FileMode.Create);
                 string img_src;
                 using (StreamReader outputFile = new StreamReader(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/QR Add/img_file.txt"))
                 {
@@ -400,8 +397,7 @@ namespace QRAdd
                 cel5.HorizontalAlignment = 1;
                 detTable.AddCell(cel5);
                 // n indexes the pre-collected descriptions. It advances only for lines that carry
-                // a Desc, keeping the two lists in step as long as no other Desc elements appear
-                // in the response.
+                // a Desc, keeping the two lists in step.
                 int n = 0;
                 for (int i = 0; i < InvoiceRetList.GetAt(0).ORInvoiceLineRetList.Count; i++)
                 {
@@ -608,6 +604,9 @@ namespace QRAdd
                 // the cell holds the same image object.
                 imgCode.ScalePercent(200f);
                 //---------------==============create file pdf---==============
+                // The file is only created once the layout is built, so an error in the layout
+                // leaves no open, empty PDF behind.
+                var fs = new FileStream(pdfPath, FileMode.Create);
                 var writer = PdfWriter.GetInstance(doc1, fs);
                 doc1.Open();
                 doc1.Add(fileHearderTable);
@@ -637,7 +636,7 @@ namespace QRAdd
                 outputFile.Close();
             }
             var docurment = XDocument.Parse(response.ToXMLString());
-            var itemdesc = docurment.Root.Descendants("Desc");
+            var itemdesc = docurment.Root.Descendants("CreditMemoRet").Elements("CreditMemoLineRet").Elements("Desc");
             var item = "";
             foreach (XElement el in itemdesc)
             {
@@ -648,9 +647,9 @@ namespace QRAdd
                 Encoding utf8 = Encoding.GetEncoding(1256);
                 byte[] win1252Bytes = win1252.GetBytes(plainText);
                 string result = utf8.GetString(win1252Bytes);
-                item = item + result + "%";
+                item = item + result + "\0";
             }
-            var Next_LineItems = item.Split('%');
+            var Next_LineItems = item.Split('\0');
             foreach (XElement el in docurment.Root.Descendants("CustomerRef").Descendants("FullName"))
             {
                 string plainText = el.Value.ToString();
@@ -686,7 +685,6 @@ namespace QRAdd
                     outputFile.Close();
                 }
                 var doc1 = new Document(iTextSharp.text.PageSize.A4, 25, 25, 30, 30);
-                var fs = new FileStream(pdfPath, FileMode.Create);
                 string img_src;
                 using (StreamReader outputFile = new StreamReader(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/QR Add/img_file.txt"))
                 {
@@ -1126,6 +1124,9 @@ namespace QRAdd
 
                 imgCode.ScalePercent(200f);
                 //---------------============ create pdf file ---==================
+                // The file is only created once the layout is built, so an error in the layout
+                // leaves no open, empty PDF behind.
+                var fs = new FileStream(pdfPath, FileMode.Create);
                 var writer = PdfWriter.GetInstance(doc1, fs);
                 doc1.Open();
                 doc1.Add(fileHearderTable);

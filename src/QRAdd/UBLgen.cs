@@ -142,11 +142,12 @@ namespace QRAdd
             }
 
 
-            // Running sums of line amounts per VAT group: s for standard, Z for zero and
-            // out-of-scope codes, E for exempt codes.
+            // Running sums of line amounts per VAT group: s for standard, Z for zero-rated
+            // codes, E for exempt codes, O for the plain Z code, which is out of scope.
             double s = 0;
             double Z = 0;
             double E = 0;
+            double O = 0;
 
             if (invoices.GetAt(0).ORInvoiceLineRetList.Count > 0)
             {
@@ -220,10 +221,9 @@ namespace QRAdd
                                     {
                                         TaxAmount = new AmountType { currencyID = SAR, Value = 0 },
                                     });
-                                    Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    O = O + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
                                     // Plain Z lines are tagged with category O and its fixed text,
-                                    // but their amount still joins the Z total that is written
-                                    // under Taxexport.
+                                    // and their amount goes to the O total written under it.
                                     invoiceLine.Item.ClassifiedTaxCategory.Add(TaxexemptOr);
                                     break;
                                 case "E1":
@@ -236,16 +236,14 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     E = E + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
-                                    // Taxexmpt is one shared instance for every E1, E2 and E3
-                                    // line, so the code set by the last exempt line processed is
-                                    // the one written on all of them and in the E subtotal.
+                                    // Each E1, E2 or E3 line gets an exempt category of its own
+                                    // with its code and text; the E subtotal takes the last one.
+                                    Taxexmpt = new TaxCategoryType { ID = "E", Percent = 0, TaxScheme = VAT };
                                     if (Taxexmpt.TaxExemptionReason != null)
                                     {
                                         Taxexmpt.TaxExemptionReasonCode = "VATEX-SA-29";
                                     }
 
-                                    // Only the first exempt line adds reason text; later E lines
-                                    // keep that text even when they set a different code.
                                     if (Taxexmpt.TaxExemptionReason.Count == 0)
                                     {
                                         Taxexmpt.TaxExemptionReason.Add(new TextType
@@ -267,6 +265,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     E = E + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexmpt = new TaxCategoryType { ID = "E", Percent = 0, TaxScheme = VAT };
                                     if (Taxexmpt.TaxExemptionReason != null)
                                     {
                                         Taxexmpt.TaxExemptionReasonCode = "VATEX-SA-29-7";
@@ -293,6 +292,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     E = E + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexmpt = new TaxCategoryType { ID = "E", Percent = 0, TaxScheme = VAT };
                                     if (Taxexmpt.TaxExemptionReason != null)
                                     {
                                         Taxexmpt.TaxExemptionReasonCode = "VATEX-SA-30";
@@ -318,10 +318,9 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
-                                    // Taxexport is likewise shared by all Z1 to ZH lines, so the
-                                    // last line overwrites the reason code for every export line
-                                    // and for the Z subtotal, while the reason text comes from the
-                                    // first one.
+                                    // Likewise each Z1 to ZH line gets an export category of its
+                                    // own; the Z subtotal takes the last one.
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-32";
@@ -362,6 +361,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-33";
@@ -387,6 +387,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-34-1";
@@ -412,6 +413,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-34-2";
@@ -437,6 +439,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-34-3";
@@ -462,6 +465,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-34-4";
@@ -487,6 +491,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-34-5";
@@ -512,6 +517,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-35";
@@ -539,6 +545,7 @@ namespace QRAdd
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
 
 
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-36";
@@ -566,6 +573,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-EDU";
@@ -592,6 +600,7 @@ namespace QRAdd
                                         RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() }
                                     });
                                     Z = Z + invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue();
+                                    Taxexport = new TaxCategoryType { ID = "Z", Percent = 0, TaxScheme = VAT };
                                     if (Taxexport.TaxExemptionReason != null)
                                     {
                                         Taxexport.TaxExemptionReasonCode = "VATEX-SA-HEA";
@@ -642,13 +651,16 @@ namespace QRAdd
             }
 
             //Billing reference required when invoice type code for either Debit note or Credit note is used
-            invoice.BillingReference.Add(new BillingReferenceType()
+            if (invoice.InvoiceTypeCode.Value == "383" || invoice.InvoiceTypeCode.Value == "381")
             {
-                InvoiceDocumentReference = new DocumentReferenceType()
+                invoice.BillingReference.Add(new BillingReferenceType()
                 {
-                    ID = "Previous invoice reference"
-                }
-            });
+                    InvoiceDocumentReference = new DocumentReferenceType()
+                    {
+                        ID = "Previous invoice reference"
+                    }
+                });
+            }
 
 
 
@@ -699,6 +711,14 @@ namespace QRAdd
                         subtotal.TaxCategory = Taxexmpt;
                         TaxTotal.TaxSubtotal.Add(subtotal);
                     }
+                    if (O != 0)
+                    {
+                        TaxSubtotalType subtotal = new TaxSubtotalType();
+                        subtotal.TaxableAmount = new AmountType { currencyID = SAR, Value = (decimal)O };
+                        subtotal.TaxAmount = new AmountType { currencyID = SAR, Value = 0 };
+                        subtotal.TaxCategory = TaxexemptOr;
+                        TaxTotal.TaxSubtotal.Add(subtotal);
+                    }
                 }
             }
 
@@ -714,7 +734,7 @@ namespace QRAdd
                 TaxExclusiveAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).Subtotal.GetValue() },
                 AllowanceTotalAmount = new AmountType { currencyID = SAR, Value = 0 },
                 TaxInclusiveAmount = new AmountType { currencyID = SAR, Value = (decimal)(invoices.GetAt(0).Subtotal.GetValue() + invoices.GetAt(0).SalesTaxTotal.GetValue()) },
-                PayableAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).AppliedAmount.GetValue() }
+                PayableAmount = new AmountType { currencyID = SAR, Value = (decimal)invoices.GetAt(0).BalanceRemaining.GetValue() }
             };
 
             // Declares the cac and cbc prefixes so the written XML uses them.

@@ -90,6 +90,7 @@ namespace QBFC16Lib
         IQBAmountType Subtotal { get; }
         IQBAmountType SalesTaxTotal { get; }
         IQBAmountType AppliedAmount { get; }
+        IQBAmountType BalanceRemaining { get; }
         IQBBaseRef ItemSalesTaxRef { get; }
         IORInvoiceLineRetList ORInvoiceLineRetList { get; }
     }

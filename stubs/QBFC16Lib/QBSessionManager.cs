@@ -220,6 +220,7 @@ namespace QBFC16Lib
         public IQBAmountType Subtotal => Number("Subtotal");
         public IQBAmountType SalesTaxTotal => Number("SalesTaxTotal");
         public IQBAmountType AppliedAmount => Number("AppliedAmount");
+        public IQBAmountType BalanceRemaining => Number("BalanceRemaining");
         public IQBBaseRef ItemSalesTaxRef => Part("ItemSalesTaxRef");
         public IORInvoiceLineRetList ORInvoiceLineRetList => Lines("InvoiceLine");
         public IORCreditMemoLineRetList ORCreditMemoLineRetList => Lines("CreditMemoLine");

@@ -95,6 +95,16 @@ namespace QRAdd.Tests
         }
 
         [Fact]
+        public void InvoicePdfKeepsEachLineItsOwnDescriptionPastGroupLinesAndPercentSigns()
+        {
+            BehindLicenceCheck();
+            ClickInMainWindow("Invoice PDF", "1003");
+            string[] words = Words(Path.Combine(SaveFolder, "1003_invoice_QR.pdf"));
+            Assert.Equal(new[] { "STAMP-05", "Revenue", "stamp", "100%", "fee", "1" }, Row(words, "STAMP-05", 6));
+            Assert.Equal(new[] { "FRT-09", "Sea", "freight", "1" }, Row(words, "FRT-09", 4));
+        }
+
+        [Fact]
         public void SalesReturnPdfShowsTheMemoWithNegatedTotals()
         {
             BehindLicenceCheck();
@@ -108,6 +118,7 @@ namespace QRAdd.Tests
             Assert.Contains("300123456700003", words);
             var qr = QrPayload(pdf);
             Assert.Equal(new[] { "2026-11-10T00:00:00Z", "675.00", "75.00" }, new[] { qr[3], qr[4], qr[5] });
+            Assert.Equal(new[] { "FEE-02", "Government", "fee", "refund", "100%" }, Row(words, "FEE-02", 5));
         }
 
         [Fact]
@@ -126,8 +137,26 @@ namespace QRAdd.Tests
             Assert.Equal("0100100", (string)invoice.Element(Cbc + "InvoiceTypeCode").Attribute("name"));
             Assert.Empty(invoice.Element(Cac + "AccountingCustomerParty").Descendants(Cac + "PartyTaxScheme"));
             var totals = invoice.Element(Cac + "LegalMonetaryTotal");
-            Assert.Equal(new[] { 2000m, 2000m, 2150m, 0m, 0m }, totals.Elements().Select(e => (decimal)e));
+            Assert.Equal(new[] { 2000m, 2000m, 2150m, 0m, 2150m }, totals.Elements().Select(e => (decimal)e));
             Assert.Equal(4, invoice.Elements(Cac + "InvoiceLine").Count());
+        }
+
+        [Fact]
+        public void UblXmlGivesEachExemptOrZeroRatedLineItsOwnReasonAndOutOfScopeLinesTheirOwnSubtotal()
+        {
+            BehindLicenceCheck();
+            Assert.Equal(0, ClickInMainWindow("UBL XML", "1003"));
+            var invoice = XDocument.Load(Path.Combine(SaveFolder, "1003.xml")).Root;
+            Func<XElement, string> category = c => string.Join(" ", (string)c.Element(Cbc + "ID"),
+                (string)c.Element(Cbc + "TaxExemptionReasonCode"), (string)c.Element(Cbc + "TaxExemptionReason"));
+            string loan = "E VATEX-SA-29 Financial services mentioned in Article 29 of the VAT Regulations",
+                insurance = "E VATEX-SA-29-7 Life insurance services mentioned in Article 29 of the VAT Regulations",
+                services = "Z VATEX-SA-33 Export of services", freight = "Z VATEX-SA-34-1 The international transport of goods";
+            Assert.Equal(new[] { "O  Not subject to VAT", loan, insurance, services, freight },
+                invoice.Elements(Cac + "InvoiceLine").Select(l => category(l.Element(Cac + "Item").Element(Cac + "ClassifiedTaxCategory"))));
+            Assert.Equal(new[] { "900 " + freight, "500 " + insurance, "100 O  Not subject to VAT" }, invoice.Elements(Cac + "TaxTotal").First()
+                .Elements(Cac + "TaxSubtotal").Select(s => (decimal)s.Element(Cbc + "TaxableAmount") + " " + category(s.Element(Cac + "TaxCategory"))));
+            Assert.Equal(1500m, (decimal)invoice.Element(Cac + "LegalMonetaryTotal").Element(Cbc + "PayableAmount"));
         }
 
         [Fact]
