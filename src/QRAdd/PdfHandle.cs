@@ -42,14 +42,14 @@ namespace QRAdd
                 outputFile.WriteLine(writelines);
             }
             string customerName = "";
-            string tax_label = "";
+            string companyName = "";
             string taxNumber = "";
-            // company_name_text holds two lines. The first is the seller label and the second is
+            // company_name_text holds two lines. The first is the company name and the second is
             // the seller VAT number. Both are printed in the merchant block and fed into the QR
             // payload, so their order in the file matters.
             using (StreamReader outputFile = new StreamReader(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/QR Add/company_name_text"))
             {
-                tax_label = outputFile.ReadLine();
+                companyName = outputFile.ReadLine();
                 taxNumber = outputFile.ReadLine();
                 outputFile.Close();
             }
@@ -67,19 +67,19 @@ namespace QRAdd
             }
             // The trailing joiner leaves an empty last entry. For two descriptions "A" and "B" this
             // gives ["A", "B", ""].
-            var Next_LineItems = item.Split('\0');
+            var lineDescriptions = item.Split('\0');
             // If several CustomerRef/FullName elements exist, the last one in document order wins.
             foreach (XElement el in docurment.Root.Descendants("CustomerRef").Descendants("FullName"))
             {
                 customerName = decodeArabic(el.Value);
             }
-            var customerName_FromQB = "";
+            var customerAddress = "";
             // All BillAddress element texts are concatenated, each followed by a space. Each
             // element's Value already joins its child lines with no separator.
             foreach (XElement el in docurment.Root.Descendants("BillAddress"))
             {
                 var result = decodeArabic(el.Value);
-                customerName_FromQB = customerName_FromQB + result + " ";
+                customerAddress = customerAddress + result + " ";
             }
             // Only the first response in the set is read. The cast yields null if that response is
             // not an invoice list, and the Count access then throws.
@@ -188,7 +188,7 @@ namespace QRAdd
                 celb3.HorizontalAlignment = 1;
                 billToInfoTable.AddCell(celb3);
 
-                txt = customerName_FromQB;
+                txt = customerAddress;
                 var celb4 = new PdfPCell(new Phrase(txt, fontSiza9));
                 celb4.HorizontalAlignment = 1;
                 billToInfoTable.AddCell(celb4);
@@ -295,7 +295,7 @@ namespace QRAdd
                 // the page width.
                 merInfoTable.HorizontalAlignment = 2;
                 merInfoTable.RunDirection = PdfWriter.RUN_DIRECTION_RTL;
-                txt = tax_label;
+                txt = companyName;
                 var cel1 = new PdfPCell(new Phrase(5, txt, fontNormSize10Bold));
                 cel1.HorizontalAlignment = 1;
                 cel1.BorderColor = new BaseColor(255, 255, 255);
@@ -327,9 +327,9 @@ namespace QRAdd
                 var totalwithTax = InvoiceRetList.GetAt(0).Subtotal.GetValue() + InvoiceRetList.GetAt(0).SalesTaxTotal.GetValue();
                 var vat = InvoiceRetList.GetAt(0).SalesTaxTotal.GetValue();
 
-                // The QR payload is the TLV encoding of seller label, seller VAT number,
+                // The QR payload is the TLV encoding of seller name, seller VAT number,
                 // timestamp, gross total and VAT, produced as Base64 by ToBase64.
-                TLVCls tlv = new TLVCls(tax_label, taxNumber, timestamp, totalwithTax, vat);
+                TLVCls tlv = new TLVCls(companyName, taxNumber, timestamp, totalwithTax, vat);
 
                 // Version and error-level arguments of 1 and a null hints map. The resulting image
                 // is rescaled to 200% further down, before the document is written.
@@ -503,7 +503,7 @@ namespace QRAdd
 
                         if (InvoiceRetList.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Desc != null)
                         {
-                            txt = Next_LineItems[n];
+                            txt = lineDescriptions[n];
                             n++;
                         }
                         else
@@ -627,11 +627,11 @@ namespace QRAdd
         public void PDF_memo(IMsgSetResponse response, string customeFieldName = null, string customFieldValue = null)
         {
             string customerName = "";
-            string tax_label = "";
+            string companyName = "";
             string taxNumber = "";
             using (StreamReader outputFile = new StreamReader(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/QR Add/company_name_text"))
             {
-                tax_label = outputFile.ReadLine();
+                companyName = outputFile.ReadLine();
                 taxNumber = outputFile.ReadLine();
                 outputFile.Close();
             }
@@ -641,33 +641,33 @@ namespace QRAdd
             foreach (XElement el in itemdesc)
             {
                 // This repeats decodeArabic's re-decoding inline: the text is turned back into
-                // 1252 bytes and read as 1256. The variable named utf8 is code page 1256.
+                // 1252 bytes and read as 1256.
                 string plainText = el.Value.ToString();
                 Encoding win1252 = Encoding.GetEncoding(1252);
-                Encoding utf8 = Encoding.GetEncoding(1256);
+                Encoding win1256 = Encoding.GetEncoding(1256);
                 byte[] win1252Bytes = win1252.GetBytes(plainText);
-                string result = utf8.GetString(win1252Bytes);
+                string result = win1256.GetString(win1252Bytes);
                 item = item + result + "\0";
             }
-            var Next_LineItems = item.Split('\0');
+            var lineDescriptions = item.Split('\0');
             foreach (XElement el in docurment.Root.Descendants("CustomerRef").Descendants("FullName"))
             {
                 string plainText = el.Value.ToString();
                 Encoding win1252 = Encoding.GetEncoding(1252);
-                Encoding utf8 = Encoding.GetEncoding(1256);
+                Encoding win1256 = Encoding.GetEncoding(1256);
                 byte[] win1252Bytes = win1252.GetBytes(plainText);
-                customerName = utf8.GetString(win1252Bytes);
+                customerName = win1256.GetString(win1252Bytes);
             }
-            var customerName_FromQB = "";
+            var customerAddress = "";
             foreach (XElement el in docurment.Root.Descendants("BillAddress"))
             {
                 string plainText = el.Value.ToString();
                 Encoding win1252 = Encoding.GetEncoding(1252);
-                Encoding utf8 = Encoding.GetEncoding(1256);
+                Encoding win1256 = Encoding.GetEncoding(1256);
                 byte[] win1252Bytes = win1252.GetBytes(plainText);
                 // Unlike the invoice, each BillAddress overwrites the previous one, so only the
                 // last element's text is kept.
-                customerName_FromQB = utf8.GetString(win1252Bytes);
+                customerAddress = win1256.GetString(win1252Bytes);
             }
             // Expects a credit-memo list as the first response. Anything else gives null and
             // throws on Count.
@@ -747,7 +747,7 @@ namespace QRAdd
                 celb3.HorizontalAlignment = 1;
                 billToInfoTable.AddCell(celb3);
 
-                txt = customerName_FromQB;
+                txt = customerAddress;
                 var celb4 = new PdfPCell(new Phrase(txt, fontSiza9));
                 celb4.HorizontalAlignment = 1;
                 billToInfoTable.AddCell(celb4);
@@ -860,7 +860,7 @@ namespace QRAdd
                 merInfoTable.WidthPercentage = 35;
                 merInfoTable.HorizontalAlignment = 2;
                 merInfoTable.RunDirection = PdfWriter.RUN_DIRECTION_RTL;
-                txt = tax_label;
+                txt = companyName;
                 var cel1 = new PdfPCell(new Phrase(5, txt, fontNormSize10Bold));
                 cel1.HorizontalAlignment = 1;
                 cel1.BorderColor = new BaseColor(255, 255, 255);
@@ -890,7 +890,7 @@ namespace QRAdd
                 totalwithTax = totalwithTax * -1;
                 var vat = CreditMemoRetList.GetAt(0).SalesTaxTotal.GetValue();
                 vat = vat * -1;
-                TLVCls tlv = new TLVCls(tax_label, taxNumber, timestamp, totalwithTax, vat);
+                TLVCls tlv = new TLVCls(companyName, taxNumber, timestamp, totalwithTax, vat);
                 Image imgCode = new iTextSharp.text.pdf.BarcodeQRCode(tlv.ToBase64(), 1, 1, null).GetImage();
                 PdfPCell qrCodeCell = new PdfPCell(imgCode);
                 qrCodeCell.Border = 0;
@@ -1032,7 +1032,7 @@ namespace QRAdd
 
                         if (CreditMemoRetList.GetAt(0).ORCreditMemoLineRetList.GetAt(i).CreditMemoLineRet.Desc != null)
                         {
-                            txt = Next_LineItems[n];
+                            txt = lineDescriptions[n];
                             n++;
                         }
                         else
@@ -1148,9 +1148,9 @@ namespace QRAdd
         {
             string plainText = orgString;
             Encoding win1252 = Encoding.GetEncoding(1252);
-            Encoding utf8 = Encoding.GetEncoding(1256);
+            Encoding win1256 = Encoding.GetEncoding(1256);
             byte[] win1252Bytes = win1252.GetBytes(plainText);
-            string result = utf8.GetString(win1252Bytes);
+            string result = win1256.GetString(win1252Bytes);
             return result;
         }
         /// <summary>
@@ -1178,13 +1178,13 @@ namespace QRAdd
             disconnectFromQB();
             _ = responseMsgSet.ResponseList.GetAt(0).Detail;
             // A matching element without ContactValue would throw on Value.
-            var itemdesc = XDocument.Parse(responseMsgSet.ToXMLString()).Root.Descendants("AdditionalContactRef").Where(c => (string)c.Element("ContactName") == "Other 1").Select(c => c.Element("ContactValue").Value + " ");
-            var item = "";
-            foreach (string el in itemdesc)
+            var contactValues = XDocument.Parse(responseMsgSet.ToXMLString()).Root.Descendants("AdditionalContactRef").Where(c => (string)c.Element("ContactName") == "Other 1").Select(c => c.Element("ContactValue").Value + " ");
+            var longName = "";
+            foreach (string el in contactValues)
             {
-                item = item + decodeArabic(el);
+                longName = longName + decodeArabic(el);
             }
-            return item;
+            return longName;
         }
         /// <summary>
         /// On failure the error is shown and sessionManager keeps its prior value, which can be

@@ -745,11 +745,11 @@ namespace QRAdd
             string invoiceName;
             // The save folder is the first line of save_folder.txt under the local application
             // data QR Add folder; a missing file throws here before anything is written.
-            using (StreamReader a = new StreamReader(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "/QR Add/save_folder.txt"))
+            using (StreamReader reader = new StreamReader(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "/QR Add/save_folder.txt"))
             {
                 // The file name joins the folder, a slash and the reference number with .xml.
-                invoiceName = a.ReadLine() + "/" + invoices.GetAt(0).RefNumber.GetValue().ToString() + ".xml";
-                a.Close();
+                invoiceName = reader.ReadLine() + "/" + invoices.GetAt(0).RefNumber.GetValue().ToString() + ".xml";
+                reader.Close();
             }
 
             var xDocument = invoice.ToXDocument();
