@@ -83,7 +83,7 @@ namespace QRAdd
             }
             // Only the first response in the set is read. The cast yields null if that response is
             // not an invoice list, and the Count access then throws.
-            IInvoiceRetList InvoiceRetList = response.ResponseList.GetAt(0).Detail as IInvoiceRetList; ;
+            IInvoiceRetList InvoiceRetList = response.ResponseList.GetAt(0).Detail as IInvoiceRetList;
             // With an empty list no PDF is written and no message is shown. The settings files
             // above have still been read and response.xml written.
             if (InvoiceRetList.Count != 0)
@@ -125,7 +125,6 @@ namespace QRAdd
                 fileHearderTable.SetWidths(widths4);
                 fileHearderTable.RunDirection = PdfWriter.RUN_DIRECTION_RTL;
                 fileHearderTable.WidthPercentage = 100;
-                fileHearderTable.HorizontalAlignment = 1;
                 fileHearderTable.HorizontalAlignment = 1;
 
                 iTextSharp.text.Image img1 = iTextSharp.text.Image.GetInstance(img_src);
@@ -552,7 +551,7 @@ namespace QRAdd
                 var celt1 = new PdfPCell(new Phrase(5, txt, fontNormSize8Bold));
                 celt1.HorizontalAlignment = 0;
                 totalTable.AddCell(celt1);
-                txt = "Total exclusive VAT / المجموع بدون الضريبة"; ;
+                txt = "Total exclusive VAT / المجموع بدون الضريبة";
                 var celt2 = new PdfPCell(new Phrase(5, txt, fontSiza9));
                 celt2.HorizontalAlignment = 0;
                 totalTable.AddCell(celt2);
@@ -671,7 +670,7 @@ namespace QRAdd
             }
             // Expects a credit-memo list as the first response. Anything else gives null and
             // throws on Count.
-            ICreditMemoRetList CreditMemoRetList = response.ResponseList.GetAt(0).Detail as ICreditMemoRetList; ;
+            ICreditMemoRetList CreditMemoRetList = response.ResponseList.GetAt(0).Detail as ICreditMemoRetList;
             if (CreditMemoRetList.Count != 0)
             {
                 BaseFont baseFont = BaseFont.CreateFont(Environment.GetEnvironmentVariable("windir") + "\\fonts\\Arial.ttf", "Identity-H", true);
@@ -704,7 +703,6 @@ namespace QRAdd
                 fileHearderTable.SetWidths(widths4);
                 fileHearderTable.RunDirection = PdfWriter.RUN_DIRECTION_RTL;
                 fileHearderTable.WidthPercentage = 100;
-                fileHearderTable.HorizontalAlignment = 1;
                 fileHearderTable.HorizontalAlignment = 1;
 
                 iTextSharp.text.Image img1 = iTextSharp.text.Image.GetInstance(img_src);
@@ -1077,7 +1075,7 @@ namespace QRAdd
                 var celt1 = new PdfPCell(new Phrase(5, txt, fontNormSize9Bold));
                 celt1.HorizontalAlignment = 0;
                 totalTable.AddCell(celt1);
-                txt = "Total exclusive VAT / المجموع بدون الضريبة"; ;
+                txt = "Total exclusive VAT / المجموع بدون الضريبة";
                 var celt2 = new PdfPCell(new Phrase(5, txt, fontSiza9));
                 celt2.HorizontalAlignment = 0;
                 totalTable.AddCell(celt2);
@@ -1146,12 +1144,10 @@ namespace QRAdd
         /// </summary>
         private string decodeArabic(string orgString)
         {
-            string plainText = orgString;
             Encoding win1252 = Encoding.GetEncoding(1252);
             Encoding win1256 = Encoding.GetEncoding(1256);
-            byte[] win1252Bytes = win1252.GetBytes(plainText);
-            string result = win1256.GetString(win1252Bytes);
-            return result;
+            byte[] win1252Bytes = win1252.GetBytes(orgString);
+            return win1256.GetString(win1252Bytes);
         }
         /// <summary>
         /// Returns the concatenated ContactValue of every AdditionalContactRef whose ContactName is
@@ -1176,7 +1172,6 @@ namespace QRAdd
 
             IMsgSetResponse responseMsgSet = processRequestFromQB(requestMsgSet);
             disconnectFromQB();
-            _ = responseMsgSet.ResponseList.GetAt(0).Detail;
             // A matching element without ContactValue would throw on Value.
             var contactValues = XDocument.Parse(responseMsgSet.ToXMLString()).Root.Descendants("AdditionalContactRef").Where(c => (string)c.Element("ContactName") == "Other 1").Select(c => c.Element("ContactValue").Value + " ");
             var longName = "";

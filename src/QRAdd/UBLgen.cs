@@ -113,7 +113,7 @@ namespace QRAdd
 
             // The same reference number also names the saved XML file, so issuing it twice
             // overwrites the earlier file.
-            invoice.ID = invoices.GetAt(0).RefNumber.GetValue(); ;
+            invoice.ID = invoices.GetAt(0).RefNumber.GetValue();
             // Issue date and time come from when the record was created in the source system,
             // formatted as yyyy-MM-dd and HH:mm:ss.
             invoice.IssueDate = invoices.GetAt(0).TimeCreated.GetValue().ToString("yyyy-MM-dd");
@@ -205,7 +205,7 @@ namespace QRAdd
                                     {
                                         TaxAmount = new AmountType { currencyID = SAR, Value = (decimal)st_val },
 
-                                        RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)(invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() + (double)st_val) }
+                                        RoundingAmount = new AmountType { currencyID = SAR, Value = (decimal)(invoices.GetAt(0).ORInvoiceLineRetList.GetAt(i).InvoiceLineRet.Amount.GetValue() + st_val) }
                                     });
                                     // The running totals s, Z and E feed the tax subtotals further
                                     // down, and each line's amount must land in exactly one of
